@@ -37,7 +37,7 @@ public class BaseActor : BaseObject{
         }
     }
   
-    public void Turn(Vector3 targetPos, float duration)
+    public void Turn(Vector3 targetPos, float duration = 0)
     {
         // The stored direction is not normalised, so its length is the distance to the target.
         var dir = targetPos - this.transform.position;
@@ -47,7 +47,7 @@ public class BaseActor : BaseObject{
     }
 
     #region StateMachine
-    protected void RegistState(eCmd state, StateFunc.EnterFunc enter, StateFunc.UpdateFunc update, StateFunc.ExitFunc exit)
+    protected void RegistState(eCmd state, StateFunc.EnterFunc enter, StateFunc.UpdateFunc update = null, StateFunc.ExitFunc exit = null)
     {
         StateFunc stateFunc = new StateFunc();
         stateFunc.enterFunc = enter;

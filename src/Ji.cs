@@ -272,7 +272,7 @@ public class Ji : BaseActor
     }
     void OnMsg_MoveTo(IBaseMsgData bmd)
     {
-        MoveTo_MsgData msgdata = bmd as MoveTo_MsgData;
+        MoveTo_MsgData msgdata = (MoveTo_MsgData)bmd;
         // The target is kept at the hen's height so she moves flat and Turn only rotates around
         // the vertical axis.
         msgdata.targetPos.y = transform.position.y;
