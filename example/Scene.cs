@@ -70,7 +70,7 @@ static class Scene
         rig.transform.localRotation = Quaternion.Euler(45, 0, 0);
         GameObject mainCamera = Obj("Main Camera", rig);
         mainCamera.tag = "MainCamera";
-        mainCamera.AddComponent<Camera>().cullingMask = ~(1 << BulutuoLayer);
+        mainCamera.AddComponent<Camera>();
         mainCamera.AddComponent<CameraCtrl>().Target = Obj("CameraTarget", rig).transform;
 
         GameObject uiCamera = Obj("UICamera");
@@ -179,13 +179,15 @@ static class Scene
         }
 
         GameObject dog = Obj("bulutuo");
+        dog.layer = BulutuoLayer;
         var bulutuo = dog.AddComponent<Bulutuo>();
         Anim(dog, "birth 1.1 - idle", "idle 1.6 - loop", "newyear1 0.9", "newyear3 0.97", "bark 2", "SIT1 0.67", "SIT3 0.6", "smell1 0.47", "smell4 4.4", "walk 1.07 - loop");
         dog.AddComponent<AudioSource>();
         Box(dog, 0.8f, 0.6f, 0.8f, 0.3f);
         bulutuo.hongbaoParent = Obj("hongbaoParent", dog, 0, 0.5f, 0.3f).transform;
         bulutuo.yuanbaoParent = Obj("yuanbaoParent", dog, 0, 0, -0.6f).transform;
-        GameObject plane = Obj("Plane", dog);
+        // Just under the ground: a tap hits the ground first, and only the dog's own raycast finds it.
+        GameObject plane = Obj("Plane", dog, 0, -0.05f, 0);
         plane.layer = BulutuoLayer;
         Box(plane, 20, 0.02f, 20);
         Prefab("Prefabs/bulutuo", dog);

@@ -1,0 +1,54 @@
+using System.Collections;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Job 17: nothing in the app calls AssetBundleManager, so these tests are its caller.
+public class AssetBundleTests
+{
+    static void Drive(IEnumerator download)
+    {
+        while (download.MoveNext())
+        {
+            WWW www = download.Current as WWW;
+            while (www != null && !www.isDone) Thread.Sleep(5);
+        }
+    }
+
+    [Fact]
+    public void BundleInfoIsKeptOncePerName()
+    {
+        AssetBundleManager.AddBundleInfo("cards", 1);
+        int count = AssetBundleManager.GetBundleNum();
+        AssetBundleManager.AddBundleInfo("cards", 2);
+        Assert.Equal(count, AssetBundleManager.GetBundleNum());
+        Assert.Equal(2, AssetBundleManager.GetBundleInfo("cards").version);
+        Assert.Null(AssetBundleManager.GetBundleInfo("no such bundle"));
+    }
+
+    [Fact]
+    public void BundleLoadsByAddressAndVersionThenComesFromTheCache()
+    {
+        string path = Path.GetTempFileName();
+        File.WriteAllText(path, "bundle");
+        string url = "file://" + path;
+        Drive(AssetBundleManager.DownLoadAssetBundle(url, 3));
+        Assert.True(AssetBundleManager.IsLoadSuccess());
+        Assert.NotNull(AssetBundleManager.GetAssetBundle(url, 3));
+        Assert.Null(AssetBundleManager.GetAssetBundle(url, 4));
+
+        IEnumerator again = AssetBundleManager.DownLoadAssetBundle(url, 3);
+        Assert.False(again.MoveNext());
+        Assert.True(AssetBundleManager.IsLoadSuccess());
+    }
+
+    [Fact]
+    public void MissingBundleIsNotASuccess()
+    {
+        string url = "file://" + Path.Combine(Path.GetTempPath(), "missing-" + Path.GetRandomFileName());
+        Drive(AssetBundleManager.DownLoadAssetBundle(url, 1));
+        Assert.False(AssetBundleManager.IsLoadSuccess());
+        Assert.Null(AssetBundleManager.GetAssetBundle(url, 1));
+    }
+}
