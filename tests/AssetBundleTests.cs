@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.IO;
 using System.Threading;
@@ -16,6 +17,22 @@ public class AssetBundleTests
         }
     }
 
+    static string Logged(Action action)
+    {
+        TextWriter output = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(output);
+        }
+        return log.ToString();
+    }
+
     [Fact]
     public void BundleInfoIsKeptOncePerName()
     {
@@ -24,7 +41,7 @@ public class AssetBundleTests
         AssetBundleManager.AddBundleInfo("cards", 2);
         Assert.Equal(count, AssetBundleManager.GetBundleNum());
         Assert.Equal(2, AssetBundleManager.GetBundleInfo("cards").version);
-        Assert.Null(AssetBundleManager.GetBundleInfo("no such bundle"));
+        Assert.Contains("Not Found", Logged(() => Assert.Null(AssetBundleManager.GetBundleInfo("no such bundle"))));
     }
 
     [Fact]
@@ -47,7 +64,7 @@ public class AssetBundleTests
     public void MissingBundleIsNotASuccess()
     {
         string url = "file://" + Path.Combine(Path.GetTempPath(), "missing-" + Path.GetRandomFileName());
-        Drive(AssetBundleManager.DownLoadAssetBundle(url, 1));
+        Assert.Contains("Error: ", Logged(() => Drive(AssetBundleManager.DownLoadAssetBundle(url, 1))));
         Assert.False(AssetBundleManager.IsLoadSuccess());
         Assert.Null(AssetBundleManager.GetAssetBundle(url, 1));
     }
