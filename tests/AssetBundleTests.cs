@@ -13,6 +13,7 @@ public class AssetBundleTests
         while (download.MoveNext())
         {
             WWW www = download.Current as WWW;
+            Assert.True(www == null || AssetBundleManager.IsLoadStart());
             while (www != null && !www.isDone) Thread.Sleep(5);
         }
     }
@@ -52,6 +53,8 @@ public class AssetBundleTests
         string url = "file://" + path;
         Drive(AssetBundleManager.DownLoadAssetBundle(url, 3));
         Assert.True(AssetBundleManager.IsLoadSuccess());
+        Assert.False(AssetBundleManager.IsLoadStart());
+        Assert.Equal(0, AssetBundleManager.GetProgress());
         Assert.NotNull(AssetBundleManager.GetAssetBundle(url, 3));
         Assert.Null(AssetBundleManager.GetAssetBundle(url, 4));
 
