@@ -64,6 +64,16 @@ static class Program
         return go;
     }
 
+    // A shown object of that name with a collider (a card's model before its card), else any.
+    static GameObject Tappable(string name)
+    {
+        foreach (GameObject go in Player.Objects)
+        {
+            if ((go.name == name || go.name == name + "(Clone)") && go.GetComponent<Collider>() != null) return go;
+        }
+        return Named(name);
+    }
+
     static Vector3 Center(GameObject go)
     {
         Collider collider = go.GetComponent<Collider>();
@@ -84,7 +94,7 @@ static class Program
                 Click(Named(cmd[1]));
                 break;
             case "tap":
-                Tap(cmd.Length == 4 ? new Vector3(F(cmd[1]), F(cmd[2]), F(cmd[3])) : Center(Named(cmd[1])));
+                Tap(cmd.Length == 4 ? new Vector3(F(cmd[1]), F(cmd[2]), F(cmd[3])) : Center(Tappable(cmd[1])));
                 break;
             case "drag":
                 Drag(Named(cmd[1]), Named(cmd[2]));

@@ -182,7 +182,7 @@ static class Scene
         dog.layer = BulutuoLayer;
         var bulutuo = dog.AddComponent<Bulutuo>();
         Anim(dog, "birth 1.1 - idle", "idle 1.6 - loop", "newyear1 0.9", "newyear3 0.97", "bark 2", "SIT1 0.67", "SIT3 0.6", "smell1 0.47", "smell4 4.4", "walk 1.07 - loop");
-        dog.AddComponent<AudioSource>();
+        dog.AddComponent<AudioSource>().playOnAwake = false;
         Box(dog, 0.8f, 0.6f, 0.8f, 0.3f);
         bulutuo.hongbaoParent = Obj("hongbaoParent", dog, 0, 0.5f, 0.3f).transform;
         bulutuo.yuanbaoParent = Obj("yuanbaoParent", dog, 0, 0, -0.6f).transform;
