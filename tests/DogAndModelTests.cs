@@ -25,7 +25,6 @@ public class DogAndModelTests
 
     // Job 13: birth, routine 1 at 2.7 s on its timers, an early tap on the dog ignored; a ground
     // tap: arrow, walk, a bag of 1-3 ingots, turn to the viewer, bark.
-    // (`tap bulutuo` would tap the card target at the origin, not the dog.)
     [Fact]
     public void DogBirthFirstRoutineTapsAndGroundTap()
     {

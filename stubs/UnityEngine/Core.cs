@@ -84,11 +84,6 @@ namespace UnityEngine
             return clone;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
         // Copies what Unity serialises: every field of the engine's own components, and the public or
         // [SerializeField] fields of scripts; references inside the copied hierarchy point at the copy.
         static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map)

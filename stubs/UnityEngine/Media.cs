@@ -22,11 +22,6 @@ namespace UnityEngine
         internal AnimatorState state;
         public float normalizedTime;
 
-        public float length
-        {
-            get { return state.length; }
-        }
-
         public string name
         {
             get { return state.name; }
