@@ -189,16 +189,17 @@ static class Program
         Input.mouseUp = true;
     }
 
-    // Two fingers moving apart (out) or together (in) for ten frames, then lifted.
+    // Two fingers put down, then moving apart (out) or together (in) for nine frames, then lifted.
     static void Pinch(bool spread)
     {
         for (int i = 0; i < 10; i++)
         {
             float half = spread ? 100 + 20 * i : 400 - 20 * i;
+            TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
             Input.touches = new[]
             {
-                new Touch { position = new Vector2(Screen.width / 2 - half, Screen.height / 2), phase = TouchPhase.Moved },
-                new Touch { position = new Vector2(Screen.width / 2 + half, Screen.height / 2), phase = TouchPhase.Moved }
+                new Touch { position = new Vector2(Screen.width / 2 - half, Screen.height / 2), phase = phase },
+                new Touch { position = new Vector2(Screen.width / 2 + half, Screen.height / 2), phase = phase }
             };
             Frames(1);
         }

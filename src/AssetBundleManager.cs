@@ -126,6 +126,7 @@ public class AssetBundleManager {
 		//检测有效性
 		if (m_www.error != null) {
 			Debug.LogError(m_www.error);
+			m_LoadStart = false;
 			yield break;
 		}
 

@@ -52,6 +52,8 @@ public class AudioManager : MonoBehaviour
     void Awake()
     {
         InitInstance();
+        // A copy that InitInstance removed goes no further.
+        if (instance != this) return;
         InitAudioSource();
 
         // A missing key reads as 1, so music and sound start switched on until the player turns
@@ -74,7 +76,7 @@ public class AudioManager : MonoBehaviour
             if (instance.name.Equals(BINDING_GAMEOBJECT_NAME))
                 { DestroyImmediate(this); }
             else
-                { DestroyImmediate(instance); }
+                { DestroyImmediate(instance); instance = this; }
         }
         else instance = this;
     }
@@ -205,7 +207,9 @@ public class AudioManager : MonoBehaviour
             }
         }
         AudioClip sound = Load(preSoundPath + InSoundName);
-        if (sound != null)
+        // While sound is off the clip is not played, but it is still returned and InAction still
+        // runs.
+        if (sound != null && SoundSwitch)
         {
             curAS.clip = sound;
             curAS.volume = volume;

@@ -94,6 +94,7 @@ public class BaseActor : BaseObject{
     }
     public void PlayTriggerAnim(string condition, float speed = 1.0f)
     {
+        animator.speed = speed;
         animator.Play(condition, 0, 0.0f);
     }
 

@@ -399,16 +399,14 @@ public class Bulutuo : MonoBehaviour, IPointerClickHandler
                 // The pet steps backward along forward, which under the reversed convention is
                 // toward the target.
                 transform.position -= transform.forward * speed * Time.deltaTime;
-                // Arrival fires only when the distance before this step lies between 0.1 and 0.15.
-                // At speed 1 and 60 fps a step is about 0.017, so roughly three frames land in
-                // that band.
-                if (df < 0.15f)
-                {
-                    this.transform.position = target;
-                    moving = false;
-                    OnArrive();
-                }
-
+            }
+            // Arrival fires once the distance before this step is under 0.15, also when the walk
+            // starts within 0.1 of the target or a long frame stepped past the band above 0.1.
+            if (df < 0.15f)
+            {
+                this.transform.position = target;
+                moving = false;
+                OnArrive();
             }
         }
 

@@ -164,12 +164,15 @@ public class CameraCtrl : MonoBehaviour
 
         if (Input.touchCount > 1)
         {
+            // A new pinch starts from its own spread when its second finger lands.
+            if (Input.touches[0].phase == TouchPhase.Began || Input.touches[1].phase == TouchPhase.Began)
+            {
+                mPos = Input.touches[1].position - Input.touches[0].position;
+            }
             if (Input.touches[0].phase == TouchPhase.Moved || Input.touches[1].phase == TouchPhase.Moved)
             {
                 Vector2 tempPos = Input.touches[1].position - Input.touches[0].position;
                 // Spreading the fingers moves the camera closer by a fixed 0.3 per moved frame.
-                // mPos is never reset, so a new pinch's first frame is compared with the last
-                // spread of the previous pinch.
                 if (tempPos.sqrMagnitude > mPos.sqrMagnitude)
                 {
                     RealDistance -= ZoomSpeed;

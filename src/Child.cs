@@ -322,6 +322,7 @@ public class Child:BaseActor
 
 	private void JuGong_Enter(object[] param)
 	{
+		m_canbreakMove=false;
 		ChunLian.SetActive (false);
 		PlayTriggerAnim ("daiji", 1);
 

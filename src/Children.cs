@@ -308,11 +308,9 @@ public class Children : MonoBehaviour
     public void DianHuo()
     {
         
-        // This runs before the null check, so BianPao must still exist when the match reaches the
-        // fuse.
-        AudioManager.Instance.PlaySound(BianPao.name, BianPao, true);
         if (BianPao)
         {
+            AudioManager.Instance.PlaySound(BianPao.name, BianPao, true);
             DestroyByCollide byCollide = BianPao.GetComponentInChildren<DestroyByCollide>();
             byCollide.StartMove = true;
             BianPao_MsgData bmd = new BianPao_MsgData

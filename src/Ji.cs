@@ -57,6 +57,7 @@ public class Ji : BaseActor
     void OnDisable()
     {
         Egg = null;
+        bzhuodanLock = false;
         for (int i = 0; i < Eggs.Count; i++) 
         {
             Destroy(Eggs[i]);
@@ -384,7 +385,7 @@ public class Ji : BaseActor
         if (max < disclosest)
         {
             max = disclosest;
-            targetPos = leftDown;
+            targetPos = leftUp;
             if (transform.position.x > center.x)
             {
                 targetPos.x = leftDown.x;
@@ -411,7 +412,7 @@ public class Ji : BaseActor
             dir = Vector3.forward;
         }
         // Near the middle in x the push is 2 to 2.5, elsewhere 4 to 4.5.
-        if (transform.position.x <= 1 && transform.position.x >= -1)
+        if (transform.position.x - center.x <= 1 && transform.position.x - center.x >= -1)
         {
             return dir * UnityEngine.Random.Range(2, 2.5f);
         }

@@ -31,6 +31,13 @@ public class ObjectManager : MonoBehaviour
 
     public static void PushTarget(CardImageTarget card)
     {
+        // Cards left by Back are dropped, so the new card goes right above the one shown; from the
+        // empty view (count past the top) the whole list stays.
+        if(count>=targetList.Count)
+        {
+            count = targetList.Count - 1;
+        }
+        targetList.RemoveRange(count + 1, targetList.Count - count - 1);
         // The same card detected twice in a row is pushed only once, so re-detecting the top card
         // leaves the stack unchanged.
         if(targetList.Count>0&&targetList[targetList.Count - 1] == card)

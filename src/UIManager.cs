@@ -332,6 +332,8 @@ public class UIManager : MonoBehaviour {
 
 		GameObject.Destroy(rt1);
 		var bytes = image2.EncodeToJPG();
+		GameObject.Destroy(image1);
+		GameObject.Destroy(image2);
 
 		// File time in UTC ticks gives a name that increases with each shot.
 		string fileName = DateTime.UtcNow.ToFileTimeUtc() + ".jpg";

@@ -253,9 +253,8 @@ public class UIShare : MonoBehaviour
         bStartRecorder = true;
         VideoTime.gameObject.SetActive(true);
 
-        // The clip length is always 11 seconds, whatever number the pressed button carries; that
-        // number only appears in the tip text.
-        yield return new WaitForSeconds(11);
+        // The clip lasts the seconds that the pressed button's name carries, as the tip says.
+        yield return new WaitForSeconds(recorderVideoTime);
 
         cn.sharerec.ShareREC.StopRecorder();
         RestoreAll();
@@ -317,6 +316,7 @@ public class UIShare : MonoBehaviour
         UnityEngine.Object.Destroy(renderTexture);
 
         byte[] bytes = screenShotNew.EncodeToJPG();
+        UnityEngine.Object.Destroy(screenShotNew);
 
         // The file time counts 100-nanosecond ticks, so two photos within one tick would share a
         // name.

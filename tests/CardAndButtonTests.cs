@@ -20,6 +20,10 @@ public class CardAndButtonTests
         Assert.DoesNotContain("model GongJi", empty);
         Assert.Equal("sounds:", App.Line(empty, "sounds:").Trim());
         Assert.Equal("buttons: AudioButton[shengyin_kai] VideoButton ScreenButton ChangeButton BackButton HelpCont", App.Line(empty, "buttons:"));
+
+        // A card found after Back goes right above the one shown, also after the empty view.
+        Assert.Contains("model bulutuo(Clone)", App.Run("found GongJi;found XiaoHai;click BackButton;found bulutuo;found wd23;click BackButton;look"));
+        Assert.Contains("model XiaoHai(Clone)", App.Run("found GongJi;click BackButton;found XiaoHai;found bulutuo;click BackButton;look"));
     }
 
     // CardImageTarget.HideCurObj clears the current card: found again after popping past the
@@ -46,6 +50,10 @@ public class CardAndButtonTests
         Assert.DoesNotContain("BGM23", App.Look(output, 0));
         Assert.Contains("AudioButton[shengyin_kai]", App.Look(output, 1));
         Assert.Contains("BGM23@Manager", App.Look(output, 1));
+
+        // A saved sound switch that is off keeps the sounds silent, not the music.
+        File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "MusicSwitch=1\nSoundSwitch=0\n");
+        Assert.Equal("sounds: Testmusic@Manager", App.Line(App.Look(App.Run("found GongJi;wait 3;look", "", data), 0), "sounds:").Trim());
     }
 
     // AudioManager.SwitchMusic's other picks: no card, nothing (and no throw); the dog, its BGM;

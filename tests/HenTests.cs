@@ -86,8 +86,9 @@ public class HenTests
     // GetEggVelocity and the limits. Landscape (4x4 area), hen right of the middle: the egg starts
     // on the left edge at least 1.5 behind her and is pushed right at 4-4.5, so it rests at x 0 to
     // 0.25. Portrait (4x6), hen near the middle up front: from the near edge (z -3) pushed forward
-    // at 2-2.5; then, hen left and near: the top is farthest, so from the near right corner pushed
-    // left at 4-4.5. The eleventh egg gets the tip; another card and back leaves no eggs.
+    // at 2-2.5; then, hen left and near: the top is farthest, so from the far right corner pushed
+    // left at 4-4.5. The eleventh egg gets the tip; another card and back leaves no eggs, and an
+    // egg still rolling when the card changes doesn't block the next one.
     [Fact]
     public void EggComesFromTheFarSideInBothLayoutsAndTenAtMost()
     {
@@ -102,11 +103,14 @@ public class HenTests
         Assert.InRange(egg[1], -2.05f, -1.7f);
         egg = At(look[2], "dan(Clone)");
         Assert.InRange(egg[0], -0.3f, 0.05f);
-        Assert.Equal(-3f, egg[1]);
+        Assert.Equal(3f, egg[1]);
 
         Assert.Equal(10, Regex.Matches(look[3], "model dan").Count);
         Assert.Contains("tip: 小鸡太多啦", look[3]);
         Assert.Contains("model GongJi", look[4]);
         Assert.DoesNotContain("dan(Clone)", look[4]);
+
+        string again = App.Look(App.Run("found GongJi;wait 3.5;click JidanButton;found XiaoHai;found GongJi;wait 3.5;click JidanButton;look"), 0);
+        Assert.Single(Regex.Matches(again, "model dan"));
     }
 }

@@ -19,15 +19,15 @@ public class ScreenAndKeyTests
     }
 
     // Job 15, pinch: 0.3 a moved frame, clamped to the card's bounds both ways, and the camera
-    // follows. A new pinch's first frame compares with the last pinch's spread (mPos kept), so
-    // one pinch in from -3 ends at -0.3; without the clamp it would end at -3.
+    // follows. A new pinch starts from its own spread, not the last pinch's, so one pinch in from
+    // -3 ends at -0.3.
     [Fact]
     public void PinchZoomsWithinBounds()
     {
         string output = App.Run("found GongJi;wait 1;look;pinch out;look;pinch out;look;pinch in;look;pinch in;pinch in;pinch in;look");
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("distance 0 (-3 to 5)", Camera(output, 0));
-        Assert.Contains("distance -3 ", Camera(output, 1));
+        Assert.Contains("distance -2.7 ", Camera(output, 1));
         Assert.True(Reach(Camera(output, 1)) < Reach(Camera(output, 0)) - 1);
         Assert.Contains("distance -3 ", Camera(output, 2));
         Assert.Contains("distance -0.3 ", Camera(output, 3));

@@ -29,6 +29,7 @@ public class StateMachineTests
     public void ChangeStateRunsExitThenEnterAndResetsTheTimer()
     {
         Actor actor = new GameObject("actor").AddComponent<Actor>();
+        Animator animator = actor.gameObject.AddComponent<Animator>();
         actor.Setup();
         actor.Setup();
         actor.ChangeState(eCmd.Idle);
@@ -42,5 +43,10 @@ public class StateMachineTests
         actor.ChangeState(eCmd.Idle);
         Player.Frame();
         Assert.Equal(new[] { "enter Idle", "update Idle" }, actor.calls);
+
+        // Each animation call sets the animator's speed.
+        actor.PlayFloatAnim("speed", 1, 2);
+        actor.PlayTriggerAnim("daiji", 0.5f);
+        Assert.Equal(0.5f, animator.speed);
     }
 }
